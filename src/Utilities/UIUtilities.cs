@@ -38,9 +38,9 @@ namespace ZALLAFEN.DXWebForm.Engine.Utilities
                     result += ("\\n" + exc.InnerException.StackTrace);
                 }
 
-                // Stack traces use CRLF; converting them keeps every break in the same escaped
-                // form.
-                result = result.Replace("\r\n", "\\n");
+                // Stack traces break lines with Environment.NewLine; converting them keeps every
+                // break in the same escaped form.
+                result = result.Replace(Environment.NewLine, "\\n");
 
             }
 
