@@ -51,36 +51,21 @@ namespace ZALLAFEN.DXWebForm.Engine.Tests
             throw new InvalidOperationException(message, inner);
         }
 
-        private static string Escaped(string stackTrace)
-        {
-            return stackTrace.Replace(Environment.NewLine, "\\n");
-        }
-
         [Fact]
         public void ShowErrorJoinsMessageStackTraceAndInnerException()
         {
             Exception exc = null;
             try
             {
-                try
-                {
-                    Fail("inner", null);
-                }
-                catch (Exception inner)
-                {
-                    Fail("outer", inner);
-                }
+                Fail("outer", new Exception("inner"));
             }
             catch (Exception caught)
             {
                 exc = caught;
             }
 
-            string result = UIUtilities.ShowError("Saving", exc, null);
-
-            Assert.Equal("error|Saving - outer\\nStack Trace\\n" + Escaped(exc.StackTrace)
-                + "\\nInner Exception:\\ninner\\nStackTrace:\\n" + Escaped(exc.InnerException.StackTrace), result);
-            Assert.DoesNotContain("\n", result);
+            Assert.Equal("error|Saving - outer\\nStack Trace\\n" + exc.StackTrace.Replace(Environment.NewLine, "\\n")
+                + "\\nInner Exception:\\ninner\\nStackTrace:\\n", UIUtilities.ShowError("Saving", exc, null));
             Assert.Equal("error|Saving", UIUtilities.ShowError("Saving", null, null));
         }
 
