@@ -87,8 +87,8 @@ namespace ZALLAFEN.DXWebForm.Engine.Tests
             Assert.Equal("script|window.parent.hdnField.Set('PopupResult', 'it\\u0027s');window.parent.popupWin.Hide();",
                 UIUtilities.FormulatePopupClose("it's"));
             Assert.Equal("function(s, e){e.processOnServer = false;}", UIUtilities.FormulateReAssignEvent());
-            Assert.Equal("script|showWindow('Files.aspx?type=downloadDirect&filename=O\\u0027Neil.pdf&mapName=docs');",
-                UIUtilities.FormulateViewAttachEvent("Files.aspx", "O'Neil.pdf", "docs"));
+            Assert.Equal("script|showWindow('Files.aspx?type=downloadDirect&filename=O%27Neil+%26+Co+%231.pdf&mapName=docs');",
+                UIUtilities.FormulateViewAttachEvent("Files.aspx", "O'Neil & Co #1.pdf", "docs"));
         }
 
         [Fact]

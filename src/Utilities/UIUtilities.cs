@@ -106,10 +106,10 @@ namespace ZALLAFEN.DXWebForm.Engine.Utilities
         public static string FormulateViewAttachEvent(string attachUrl, string fileName, string mapName)
         {
             string output = "script|showWindow('" + HttpUtility.JavaScriptStringEncode(attachUrl);
-            // The query string is encoded along with the URL, so fileName and mapName are escaped
-            // for the script literal only, not URL-encoded.
-            output += HttpUtility.JavaScriptStringEncode("?type=downloadDirect&filename=" + fileName);
-            output += HttpUtility.JavaScriptStringEncode("&mapName=" + mapName) + "');";
+            // fileName and mapName are URL-encoded for the query string, then escaped for the
+            // script literal.
+            output += HttpUtility.JavaScriptStringEncode("?type=downloadDirect&filename=" + HttpUtility.UrlEncode(fileName));
+            output += HttpUtility.JavaScriptStringEncode("&mapName=" + HttpUtility.UrlEncode(mapName)) + "');";
             return output;
         }
 
