@@ -188,16 +188,16 @@ namespace ZALLAFEN.DXWebForm.Engine.Utilities
         {
             int index = -1;
             source.Items.Clear();
-            Array list = Enum.GetValues(enumType);
-            string[] items = Enum.GetNames(enumType);
-            for (int i = 0; i < items.Length; i++)
+            Array values = Enum.GetValues(enumType);
+            string[] names = Enum.GetNames(enumType);
+            for (int i = 0; i < names.Length; i++)
             {
                 // GetValues and GetNames share ordering, so index i matches both arrays.
-                if (null != initialValue && initialValue.Equals(list.GetValue(i)))
+                if (null != initialValue && initialValue.Equals(values.GetValue(i)))
                 {
                     index = i;
                 }
-                source.Items.Add(new ListEditItem(Convert.ToString(list.GetValue(i)), items[i])); 
+                source.Items.Add(new ListEditItem(Convert.ToString(values.GetValue(i)), names[i])); 
             }
 
             // A null initialValue leaves the current selection untouched; an unmatched one clears
