@@ -1,5 +1,3 @@
-using DevExpress.Web.ASPxEditors;
-
 namespace ZALLAFEN.DXWebForm.Engine.Interfaces
 {
     /// <summary>

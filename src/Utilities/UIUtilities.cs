@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Security;
 using DevExpress.Web.ASPxCallback;
 using DevExpress.Web.ASPxClasses;
 using DevExpress.Web.ASPxEditors;
